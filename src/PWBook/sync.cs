@@ -18,10 +18,10 @@ namespace PWBook
         private const string KPWBFileINI = "PWBINI.ini";
         private const string KPWBMailbox = "Mailbox.txt";
         private const string KPWBMailboxT = "Mailbox.tmp";
-        private const string KPWbMerge = "Merge\\";
-        private const string KPWBMergePC = "Merge\\PC\\";
-        private const string KPWBMergePhone = "Merge\\Phone\\";
-        private const string KPWbook = @"C:\Program Files\PWBookData\";
+        private const string KPWbMerge = "Merge/";
+        private const string KPWBMergePC = "Merge/PC/";
+        private const string KPWBMergePhone = "Merge/Phone/";
+        private const string KPWbook = @"C:/Program Files/PWBookData/";
         private const string KPWBOthers = "Others.txt";
         private const string KPWBOthersT = "Others.tmp";
         private const string KPWBPersonal = "Personal.txt";
@@ -74,7 +74,7 @@ namespace PWBook
             this.PhoneFile = new ArrayList();
             // Absolute form of the working folder, used where the transfer dialog needs a full
             // local path.
-            this.iAppPath = Directory.GetCurrentDirectory() + @"\";
+            this.iAppPath = Directory.GetCurrentDirectory() + @"/";
         }
 
         private void InitializeComponent()
@@ -321,33 +321,33 @@ namespace PWBook
         {
             try
             {
-                if (File.Exists(@"C:\Program Files\PWBookData\BankAccount.txt"))
+                if (File.Exists(@"C:/Program Files/PWBookData/BankAccount.txt"))
                 {
-                    File.Copy(@"C:\Program Files\PWBookData\BankAccount.txt", @"Merge\PC\BankAccount.txt", true);
+                    File.Copy(@"C:/Program Files/PWBookData/BankAccount.txt", @"Merge/PC/BankAccount.txt", true);
                 }
-                if (File.Exists(@"C:\Program Files\PWBookData\Website.txt"))
+                if (File.Exists(@"C:/Program Files/PWBookData/Website.txt"))
                 {
-                    File.Copy(@"C:\Program Files\PWBookData\Website.txt", @"Merge\PC\Website.txt", true);
+                    File.Copy(@"C:/Program Files/PWBookData/Website.txt", @"Merge/PC/Website.txt", true);
                 }
-                if (File.Exists(@"C:\Program Files\PWBookData\Credit.txt"))
+                if (File.Exists(@"C:/Program Files/PWBookData/Credit.txt"))
                 {
-                    File.Copy(@"C:\Program Files\PWBookData\Credit.txt", @"Merge\PC\Credit.txt", true);
+                    File.Copy(@"C:/Program Files/PWBookData/Credit.txt", @"Merge/PC/Credit.txt", true);
                 }
-                if (File.Exists(@"C:\Program Files\PWBookData\Mailbox.txt"))
+                if (File.Exists(@"C:/Program Files/PWBookData/Mailbox.txt"))
                 {
-                    File.Copy(@"C:\Program Files\PWBookData\Mailbox.txt", @"Merge\PC\Mailbox.txt", true);
+                    File.Copy(@"C:/Program Files/PWBookData/Mailbox.txt", @"Merge/PC/Mailbox.txt", true);
                 }
-                if (File.Exists(@"C:\Program Files\PWBookData\Product.txt"))
+                if (File.Exists(@"C:/Program Files/PWBookData/Product.txt"))
                 {
-                    File.Copy(@"C:\Program Files\PWBookData\Product.txt", @"Merge\PC\Product.txt", true);
+                    File.Copy(@"C:/Program Files/PWBookData/Product.txt", @"Merge/PC/Product.txt", true);
                 }
-                if (File.Exists(@"C:\Program Files\PWBookData\Others.txt"))
+                if (File.Exists(@"C:/Program Files/PWBookData/Others.txt"))
                 {
-                    File.Copy(@"C:\Program Files\PWBookData\Others.txt", @"Merge\PC\Others.txt", true);
+                    File.Copy(@"C:/Program Files/PWBookData/Others.txt", @"Merge/PC/Others.txt", true);
                 }
-                if (File.Exists(@"C:\Program Files\PWBookData\Personal.txt"))
+                if (File.Exists(@"C:/Program Files/PWBookData/Personal.txt"))
                 {
-                    File.Copy(@"C:\Program Files\PWBookData\Personal.txt", @"Merge\PC\Personal.txt", true);
+                    File.Copy(@"C:/Program Files/PWBookData/Personal.txt", @"Merge/PC/Personal.txt", true);
                 }
 
                 // ShowFolder fills PhoneFile. A false result aborts the backup.
@@ -357,7 +357,7 @@ namespace PWBook
                 }
                 foreach (string str in this.PhoneFile)
                 {
-                    this.iTransferDlg.SetParameters(2, str, @"\\C:\Data\PWBook\", this.iAppPath + @"Merge\Phone\", true);
+                    this.iTransferDlg.SetParameters(2, str, @"\\C:\Data\PWBook\", this.iAppPath + @"Merge/Phone/", true);
                     if (!this.iTransferDlg.DoTransfer())
                     {
                         return false;
@@ -415,31 +415,31 @@ namespace PWBook
             // aFileM must start with "Merge\\". For example, "Merge\\Credit.txt" becomes
             // "Credit.txt", which picks AccountType.Credit. An unrecognised name falls back to
             // Website.
-            if (aFileM.Substring("Merge\\".Length).Equals("BankAccount.txt"))
+            if (aFileM.Substring("Merge/".Length).Equals("BankAccount.txt"))
             {
                 bank = AccountType.Bank;
             }
-            else if (aFileM.Substring("Merge\\".Length).Equals("Credit.txt"))
+            else if (aFileM.Substring("Merge/".Length).Equals("Credit.txt"))
             {
                 bank = AccountType.Credit;
             }
-            else if (aFileM.Substring("Merge\\".Length).Equals("Product.txt"))
+            else if (aFileM.Substring("Merge/".Length).Equals("Product.txt"))
             {
                 bank = AccountType.Software;
             }
-            else if (aFileM.Substring("Merge\\".Length).Equals("Mailbox.txt"))
+            else if (aFileM.Substring("Merge/".Length).Equals("Mailbox.txt"))
             {
                 bank = AccountType.Mailbox;
             }
-            else if (aFileM.Substring("Merge\\".Length).Equals("Others.txt"))
+            else if (aFileM.Substring("Merge/".Length).Equals("Others.txt"))
             {
                 bank = AccountType.Others;
             }
-            else if (aFileM.Substring("Merge\\".Length).Equals("Personal.txt"))
+            else if (aFileM.Substring("Merge/".Length).Equals("Personal.txt"))
             {
                 bank = AccountType.Personal;
             }
-            else if (aFileM.Substring("Merge\\".Length).Equals("Website.txt"))
+            else if (aFileM.Substring("Merge/".Length).Equals("Website.txt"))
             {
                 bank = AccountType.Website;
             }
@@ -570,10 +570,10 @@ namespace PWBook
         /// </summary>
         private bool Merge(bool iWithPC)
         {
-            string[] files = Directory.GetFiles(@"Merge\Phone\", "*.txt");
-            string[] strArray2 = Directory.GetFiles(@"Merge\PC\", "*.txt");
+            string[] files = Directory.GetFiles(@"Merge/Phone/", "*.txt");
+            string[] strArray2 = Directory.GetFiles(@"Merge/PC/", "*.txt");
             // Lists the Merge\ root only; the PC and Phone subfolders are not included.
-            string[] strArray3 = Directory.GetFiles("Merge\\", "*.txt");
+            string[] strArray3 = Directory.GetFiles("Merge/", "*.txt");
             if (iWithPC)
             {
                 foreach (string str in strArray2)
@@ -584,7 +584,7 @@ namespace PWBook
                         // File names are compared after stripping each folder prefix. This relies
                         // on GetFiles returning paths that begin with the relative prefix it was
                         // given.
-                        if (str.Remove(0, @"Merge\PC\".Length).Equals(str2.Remove(0, "Merge\\".Length)))
+                        if (str.Remove(0, @"Merge/PC/".Length).Equals(str2.Remove(0, "Merge/".Length)))
                         {
                             flag = true;
                             if (!this.FileMerge(str, str2))
@@ -599,7 +599,7 @@ namespace PWBook
                     }
                     if (!flag)
                     {
-                        File.Copy(str, @"Merge\" + str.Remove(0, @"Merge\PC\".Length), true);
+                        File.Copy(str, @"Merge/" + str.Remove(0, @"Merge/PC/".Length), true);
                     }
                 }
                 return true;
@@ -609,7 +609,7 @@ namespace PWBook
                 bool flag2 = false;
                 foreach (string str4 in strArray3)
                 {
-                    if (str3.Remove(0, @"Merge\Phone\".Length).Equals(str4.Remove(0, "Merge\\".Length)))
+                    if (str3.Remove(0, @"Merge/Phone/".Length).Equals(str4.Remove(0, "Merge/".Length)))
                     {
                         flag2 = true;
                         if (!this.FileMerge(str3, str4))
@@ -622,7 +622,7 @@ namespace PWBook
                 }
                 if (!flag2)
                 {
-                    File.Copy(str3, @"Merge\" + str3.Remove(0, @"Merge\Phone\".Length), true);
+                    File.Copy(str3, @"Merge/" + str3.Remove(0, @"Merge/Phone/".Length), true);
                 }
             }
             return true;
@@ -635,19 +635,19 @@ namespace PWBook
         /// </summary>
         private bool MergeData()
         {
-            string[] files = Directory.GetFiles(@"Merge\Phone\", "*.txt");
-            string[] strArray2 = Directory.GetFiles(@"Merge\PC\", "*.txt");
+            string[] files = Directory.GetFiles(@"Merge/Phone/", "*.txt");
+            string[] strArray2 = Directory.GetFiles(@"Merge/PC/", "*.txt");
             if (files.Length > strArray2.Length)
             {
                 foreach (string str in files)
                 {
-                    File.Copy(str, @"Merge\" + str.Remove(0, @"Merge\Phone\".Length), true);
+                    File.Copy(str, @"Merge/" + str.Remove(0, @"Merge/Phone/".Length), true);
                 }
                 return this.Merge(true);
             }
             foreach (string str2 in strArray2)
             {
-                File.Copy(str2, @"Merge\" + str2.Remove(0, @"Merge\PC\".Length), true);
+                File.Copy(str2, @"Merge/" + str2.Remove(0, @"Merge/PC/".Length), true);
             }
             return this.Merge(false);
         }
@@ -722,12 +722,12 @@ namespace PWBook
             bool success = false;
             switch (this.iOperation)
             {
-                // The merged result in Merge\ is written to both the PC and the phone. success is
-                // taken from MergeData alone.
+                // The merged result in Merge\ is written to both the PC and the phone only after a
+                // successful merge. success covers the merge and both overwrites.
                 case OperationType.Merge:
                     success = this.MergeData();
-                    this.OverwritePC(true);
-                    this.OverwriteMobile(true);
+                    success = success && this.OverwritePC(true);
+                    success = success && this.OverwriteMobile(true);
                     break;
                 case OperationType.OverwritePC:
                     success = this.OverwritePC(false);
@@ -751,7 +751,7 @@ namespace PWBook
 
         /// <summary>
         /// Deletes every phone file listed by ShowFolder, then uploads from Merge\ (merge) or
-        /// Merge\PC\ (overwrite). The results of the individual transfers are not checked.
+        /// Merge\PC\ (overwrite). A failed transfer returns false.
         /// </summary>
         private bool OverwriteMobile(bool isMerge)
         {
@@ -768,23 +768,26 @@ namespace PWBook
                 string[] files;
                 if (isMerge)
                 {
-                    files = Directory.GetFiles("Merge\\", "*.txt");
+                    files = Directory.GetFiles("Merge/", "*.txt");
                 }
                 else
                 {
-                    files = Directory.GetFiles(@"Merge\PC\", "*.txt");
+                    files = Directory.GetFiles(@"Merge/PC/", "*.txt");
                 }
                 foreach (string str in files)
                 {
                     if (isMerge)
                     {
-                        this.iTransferDlg.SetParameters(4, str.Remove(0, "Merge\\".Length), this.iAppPath + "Merge\\", @"\\C:\Data\PWBook\", true);
+                        this.iTransferDlg.SetParameters(4, str.Remove(0, "Merge/".Length), this.iAppPath + "Merge/", @"\\C:\Data\PWBook\", true);
                     }
                     else
                     {
-                        this.iTransferDlg.SetParameters(4, str.Remove(0, @"Merge\PC\".Length), this.iAppPath + @"Merge\PC\", @"\\C:\Data\PWBook\", true);
+                        this.iTransferDlg.SetParameters(4, str.Remove(0, @"Merge/PC/".Length), this.iAppPath + @"Merge/PC/", @"\\C:\Data\PWBook\", true);
                     }
-                    this.iTransferDlg.DoTransfer();
+                    if (!this.iTransferDlg.DoTransfer())
+                    {
+                        return false;
+                    }
                 }
             }
             catch
@@ -803,22 +806,22 @@ namespace PWBook
         {
             try
             {
-                foreach (string str in Directory.GetFiles(@"C:\Program Files\PWBookData\", "*.txt"))
+                foreach (string str in Directory.GetFiles(@"C:/Program Files/PWBookData/", "*.txt"))
                 {
                     File.Delete(str);
                 }
                 if (isMerge)
                 {
-                    foreach (string str2 in Directory.GetFiles("Merge\\", "*.txt"))
+                    foreach (string str2 in Directory.GetFiles("Merge/", "*.txt"))
                     {
-                        File.Copy(str2, @"C:\Program Files\PWBookData\" + str2.Remove(0, "Merge\\".Length), true);
+                        File.Copy(str2, @"C:/Program Files/PWBookData/" + str2.Remove(0, "Merge/".Length), true);
                     }
                 }
                 else
                 {
-                    foreach (string str3 in Directory.GetFiles(@"Merge\Phone\", "*.txt"))
+                    foreach (string str3 in Directory.GetFiles(@"Merge/Phone/", "*.txt"))
                     {
-                        File.Copy(str3, @"C:\Program Files\PWBookData\" + str3.Remove(0, @"Merge\Phone\".Length), true);
+                        File.Copy(str3, @"C:/Program Files/PWBookData/" + str3.Remove(0, @"Merge/Phone/".Length), true);
                     }
                 }
             }
@@ -836,13 +839,13 @@ namespace PWBook
         private bool PhonePINVerify()
         {
             byte[] buffer = new byte[] { 0x31, 0x31 };
-            FileStream stream = new FileStream(@"C:\Program Files\PWBookData\PWBINI.ini", FileMode.Open);
+            FileStream stream = new FileStream(@"C:/Program Files/PWBookData/PWBINI.ini", FileMode.Open);
             byte[] buffer2 = new byte[0x11];
             stream.Read(buffer2, 0, 0x11);
             stream.Close();
             int num = 0;
             int num2 = 0;
-            string[] files = Directory.GetFiles(@"Merge\Phone\", "*.txt");
+            string[] files = Directory.GetFiles(@"Merge/Phone/", "*.txt");
             byte[] countSource = new byte[0x30];
             byte[] buffer5 = new byte[0x30];
             foreach (string str in files)
