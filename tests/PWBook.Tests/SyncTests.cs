@@ -91,14 +91,13 @@ namespace PWBook.Tests
             {
                 space.Write(PC + "BankAccount.txt", AccountType.Bank, "Home|1111");
                 space.Write(Phone + "Credit.txt", AccountType.Credit, "Card|42");
-                string[] pc = Files(PC), phone = Files(Phone);
+                string[] before = BothSides();
                 sync dialog = space.OpenSync();
                 TransferDlg transfer = (TransferDlg) typeof(sync).GetField("iTransferDlg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
                 Assert.Empty(Click(dialog, "MyCancelButton"));
                 Assert.True(dialog.IsDisposed);
                 Assert.False(transfer.ShowFolder(@"\\C:\Data\PWBook\", new ArrayList()));
-                Assert.Equal(pc, Files(PC));
-                Assert.Equal(phone, Files(Phone));
+                Assert.Equal(before, BothSides());
             }
         }
 
@@ -129,12 +128,11 @@ namespace PWBook.Tests
                 byte[] bytes = File.ReadAllBytes(Phone + "Credit.txt");
                 bytes[offset] = (byte) '2';
                 File.WriteAllBytes(Phone + "Credit.txt", bytes);
-                string[] pc = Files(PC), phone = Files(Phone);
+                string[] before = BothSides();
                 sync dialog = space.OpenSync();
                 Assert.Equal(new[] { Message(message) }, Click(dialog, "OkButton"));
                 Assert.True(dialog.IsDisposed);
-                Assert.Equal(pc, Files(PC));
-                Assert.Equal(phone, Files(Phone));
+                Assert.Equal(before, BothSides());
             }
         }
 
@@ -145,12 +143,11 @@ namespace PWBook.Tests
             {
                 space.Write(PC + "BankAccount.txt", AccountType.Bank, "Home|1111");
                 space.Write(Phone + "Credit.txt", AccountType.Credit, "Card|42");
-                string[] pc = Files(PC), phone = Files(Phone);
+                string[] before = BothSides();
                 sync dialog = space.OpenSync();
                 Assert.Equal(new[] { Message("MobileOverwrittenByPC") }, Click(dialog, "OkButton", DialogResult.No));
                 Assert.True(dialog.Visible);
-                Assert.Equal(pc, Files(PC));
-                Assert.Equal(phone, Files(Phone));
+                Assert.Equal(before, BothSides());
             }
         }
 
@@ -166,13 +163,12 @@ namespace PWBook.Tests
                 {
                     damaged.SetLength(0x30 + 8);
                 }
-                string[] pc = Files(PC), phone = Files(Phone);
+                string[] before = BothSides();
                 sync dialog = space.OpenSync();
                 ((RadioButton) dialog.Controls["radioMerge"]).PerformClick();
                 Assert.Equal(new[] { Message("PCAndMobileDataMerge"), Message("PINErrWithBlank"), Message("CriticalFail") },
                     Click(dialog, "OkButton", DialogResult.Yes, DialogResult.OK, DialogResult.OK));
-                Assert.Equal(pc, Files(PC));
-                Assert.Equal(phone, Files(Phone));
+                Assert.Equal(before, BothSides());
             }
         }
 

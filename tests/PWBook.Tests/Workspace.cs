@@ -87,6 +87,12 @@ namespace PWBook.Tests
                 .Select(f => Path.GetFileName(f) + ":" + Convert.ToBase64String(File.ReadAllBytes(f))).ToArray();
         }
 
+        /// <summary>The files of the PC data folder and of the phone's, as Files gives them.</summary>
+        public static string[] BothSides()
+        {
+            return Files(PC).Concat(Files(Phone)).ToArray();
+        }
+
         public sync OpenSync()
         {
             sync dialog = new sync(this.View);
