@@ -400,7 +400,7 @@ namespace PWBook
         /// <summary>
         /// Merges the records of aFile into aFileM and rewrites aFileM. Both files start with a
         /// 48-byte header that is read past before ReadFile. Any exception shows the PIN error
-        /// message and returns false, and by then aFileM may already have been deleted.
+        /// message and returns false; aFileM is deleted only just before it is rewritten.
         /// </summary>
         private bool FileMerge(string aFile, string aFileM)
         {
@@ -462,9 +462,6 @@ namespace PWBook
                 this.iDocumentMerge.ReadFile(stream2, bank);
                 stream.Close();
                 stream2.Close();
-                // The old merge target has to go here because the rewrite below opens it with
-                // FileMode.CreateNew, which throws if the file still exists.
-                File.Delete(aFileM);
                 // Both counts are taken once, so items appended to the merge document in this loop
                 // are never compared against later source items.
                 int num3 = this.iDocument.GetItemList(bank).Count;
@@ -551,12 +548,23 @@ namespace PWBook
                         account4.iText.Insert(0, str2);
                     }
                 }
+                // The old merge target has to go here because the rewrite below opens it with
+                // FileMode.CreateNew, which throws if the file still exists.
+                File.Delete(aFileM);
                 stream2 = new FileStream(aFileM, FileMode.CreateNew);
                 this.iDocumentMerge.WriteFile(stream2, bank, this.iFather);
                 stream2.Close();
             }
             catch
             {
+                if (stream != null)
+                {
+                    stream.Close();
+                }
+                if (stream2 != null)
+                {
+                    stream2.Close();
+                }
                 MessageBox.Show(this, MyRs.rm.GetString("PINErrWithBlank"), "Error", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return false;
             }

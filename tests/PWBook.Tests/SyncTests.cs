@@ -151,17 +151,22 @@ namespace PWBook.Tests
             }
         }
 
-        [Fact]
-        public void AFailedMergeChangesNeitherSide()
+        [Theory]
+        [InlineData("Home|2222", 0x30 + 8)]
+        [InlineData("Home|1111|more", -1)]
+        public void AFailedMergeChangesNeitherSideAndKeepsTheMergeTarget(string phoneRecord, int damagedLength)
         {
             using (Workspace space = new Workspace())
             {
                 space.Write(PC + "BankAccount.txt", AccountType.Bank, "Home|1111");
                 space.Write(PC + "Website.txt", AccountType.Website, "Site|w");
-                space.Write(Phone + "BankAccount.txt", AccountType.Bank, "Home|2222");
-                using (FileStream damaged = new FileStream(PC + "BankAccount.txt", FileMode.Open))
+                space.Write(Phone + "BankAccount.txt", AccountType.Bank, phoneRecord);
+                if (damagedLength >= 0)
                 {
-                    damaged.SetLength(0x30 + 8);
+                    using (FileStream damaged = new FileStream(PC + "BankAccount.txt", FileMode.Open))
+                    {
+                        damaged.SetLength(damagedLength);
+                    }
                 }
                 string[] before = BothSides();
                 sync dialog = space.OpenSync();
@@ -169,6 +174,7 @@ namespace PWBook.Tests
                 Assert.Equal(new[] { Message("PCAndMobileDataMerge"), Message("PINErrWithBlank"), Message("CriticalFail") },
                     Click(dialog, "OkButton", DialogResult.Yes, DialogResult.OK, DialogResult.OK));
                 Assert.Equal(before, BothSides());
+                Assert.True(File.Exists("Merge/BankAccount.txt"));
             }
         }
 
