@@ -63,9 +63,9 @@ namespace PWBook
         /// Keeps one transfer for DoTransfer. aDirection is CONA_DIRECT_PHONE_TO_PC or
         /// CONA_DIRECT_PC_TO_PHONE; aOverwrite lets the file replace one of the same name.
         /// </summary>
-        public void SetParameters(int aDirection, string aFileName, string aSourcePath, string aTargetPath, bool aOverwrite)
+        public void SetParameters(uint aDirection, string aFileName, string aSourcePath, string aTargetPath, bool aOverwrite)
         {
-            this.iOptions = (uint) aDirection;
+            this.iOptions = aDirection;
             if (aOverwrite)
             {
                 this.iOptions |= CONAPI_CONSTANTS.CONA_OVERWRITE;

@@ -8,6 +8,7 @@ namespace PWBook
     using System.Resources;
     using System.Text;
     using System.Windows.Forms;
+    using CONNAPI;
 
     public class sync : Form
     {
@@ -321,43 +322,43 @@ namespace PWBook
         {
             try
             {
-                if (File.Exists(@"C:/Program Files/PWBookData/BankAccount.txt"))
+                if (File.Exists(KPWbook + KPWBBankAccount))
                 {
-                    File.Copy(@"C:/Program Files/PWBookData/BankAccount.txt", @"Merge/PC/BankAccount.txt", true);
+                    File.Copy(KPWbook + KPWBBankAccount, KPWBMergePC + KPWBBankAccount, true);
                 }
-                if (File.Exists(@"C:/Program Files/PWBookData/Website.txt"))
+                if (File.Exists(KPWbook + KPWBWebsite))
                 {
-                    File.Copy(@"C:/Program Files/PWBookData/Website.txt", @"Merge/PC/Website.txt", true);
+                    File.Copy(KPWbook + KPWBWebsite, KPWBMergePC + KPWBWebsite, true);
                 }
-                if (File.Exists(@"C:/Program Files/PWBookData/Credit.txt"))
+                if (File.Exists(KPWbook + KPWBCredit))
                 {
-                    File.Copy(@"C:/Program Files/PWBookData/Credit.txt", @"Merge/PC/Credit.txt", true);
+                    File.Copy(KPWbook + KPWBCredit, KPWBMergePC + KPWBCredit, true);
                 }
-                if (File.Exists(@"C:/Program Files/PWBookData/Mailbox.txt"))
+                if (File.Exists(KPWbook + KPWBMailbox))
                 {
-                    File.Copy(@"C:/Program Files/PWBookData/Mailbox.txt", @"Merge/PC/Mailbox.txt", true);
+                    File.Copy(KPWbook + KPWBMailbox, KPWBMergePC + KPWBMailbox, true);
                 }
-                if (File.Exists(@"C:/Program Files/PWBookData/Product.txt"))
+                if (File.Exists(KPWbook + KPWBSoftware))
                 {
-                    File.Copy(@"C:/Program Files/PWBookData/Product.txt", @"Merge/PC/Product.txt", true);
+                    File.Copy(KPWbook + KPWBSoftware, KPWBMergePC + KPWBSoftware, true);
                 }
-                if (File.Exists(@"C:/Program Files/PWBookData/Others.txt"))
+                if (File.Exists(KPWbook + KPWBOthers))
                 {
-                    File.Copy(@"C:/Program Files/PWBookData/Others.txt", @"Merge/PC/Others.txt", true);
+                    File.Copy(KPWbook + KPWBOthers, KPWBMergePC + KPWBOthers, true);
                 }
-                if (File.Exists(@"C:/Program Files/PWBookData/Personal.txt"))
+                if (File.Exists(KPWbook + KPWBPersonal))
                 {
-                    File.Copy(@"C:/Program Files/PWBookData/Personal.txt", @"Merge/PC/Personal.txt", true);
+                    File.Copy(KPWbook + KPWBPersonal, KPWBMergePC + KPWBPersonal, true);
                 }
 
                 // ShowFolder fills PhoneFile. A false result aborts the backup.
-                if (!this.iTransferDlg.ShowFolder(@"\\C:\Data\PWBook\", this.PhoneFile))
+                if (!this.iTransferDlg.ShowFolder(KPWBPhonePath, this.PhoneFile))
                 {
                     return false;
                 }
                 foreach (string str in this.PhoneFile)
                 {
-                    this.iTransferDlg.SetParameters(2, str, @"\\C:\Data\PWBook\", this.iAppPath + @"Merge/Phone/", true);
+                    this.iTransferDlg.SetParameters(CONAPI_CONSTANTS.CONA_DIRECT_PHONE_TO_PC, str, KPWBPhonePath, this.iAppPath + KPWBMergePhone, true);
                     if (!this.iTransferDlg.DoTransfer())
                     {
                         return false;
@@ -415,31 +416,31 @@ namespace PWBook
             // aFileM must start with "Merge\\". For example, "Merge\\Credit.txt" becomes
             // "Credit.txt", which picks AccountType.Credit. An unrecognised name falls back to
             // Website.
-            if (aFileM.Substring("Merge/".Length).Equals("BankAccount.txt"))
+            if (aFileM.Substring(KPWbMerge.Length).Equals(KPWBBankAccount))
             {
                 bank = AccountType.Bank;
             }
-            else if (aFileM.Substring("Merge/".Length).Equals("Credit.txt"))
+            else if (aFileM.Substring(KPWbMerge.Length).Equals(KPWBCredit))
             {
                 bank = AccountType.Credit;
             }
-            else if (aFileM.Substring("Merge/".Length).Equals("Product.txt"))
+            else if (aFileM.Substring(KPWbMerge.Length).Equals(KPWBSoftware))
             {
                 bank = AccountType.Software;
             }
-            else if (aFileM.Substring("Merge/".Length).Equals("Mailbox.txt"))
+            else if (aFileM.Substring(KPWbMerge.Length).Equals(KPWBMailbox))
             {
                 bank = AccountType.Mailbox;
             }
-            else if (aFileM.Substring("Merge/".Length).Equals("Others.txt"))
+            else if (aFileM.Substring(KPWbMerge.Length).Equals(KPWBOthers))
             {
                 bank = AccountType.Others;
             }
-            else if (aFileM.Substring("Merge/".Length).Equals("Personal.txt"))
+            else if (aFileM.Substring(KPWbMerge.Length).Equals(KPWBPersonal))
             {
                 bank = AccountType.Personal;
             }
-            else if (aFileM.Substring("Merge/".Length).Equals("Website.txt"))
+            else if (aFileM.Substring(KPWbMerge.Length).Equals(KPWBWebsite))
             {
                 bank = AccountType.Website;
             }
@@ -578,10 +579,10 @@ namespace PWBook
         /// </summary>
         private bool Merge(bool iWithPC)
         {
-            string[] files = Directory.GetFiles(@"Merge/Phone/", "*.txt");
-            string[] strArray2 = Directory.GetFiles(@"Merge/PC/", "*.txt");
+            string[] files = Directory.GetFiles(KPWBMergePhone, "*.txt");
+            string[] strArray2 = Directory.GetFiles(KPWBMergePC, "*.txt");
             // Lists the Merge\ root only; the PC and Phone subfolders are not included.
-            string[] strArray3 = Directory.GetFiles("Merge/", "*.txt");
+            string[] strArray3 = Directory.GetFiles(KPWbMerge, "*.txt");
             if (iWithPC)
             {
                 foreach (string str in strArray2)
@@ -592,7 +593,7 @@ namespace PWBook
                         // File names are compared after stripping each folder prefix. This relies
                         // on GetFiles returning paths that begin with the relative prefix it was
                         // given.
-                        if (str.Remove(0, @"Merge/PC/".Length).Equals(str2.Remove(0, "Merge/".Length)))
+                        if (str.Remove(0, KPWBMergePC.Length).Equals(str2.Remove(0, KPWbMerge.Length)))
                         {
                             flag = true;
                             if (!this.FileMerge(str, str2))
@@ -607,7 +608,7 @@ namespace PWBook
                     }
                     if (!flag)
                     {
-                        File.Copy(str, @"Merge/" + str.Remove(0, @"Merge/PC/".Length), true);
+                        File.Copy(str, KPWbMerge + str.Remove(0, KPWBMergePC.Length), true);
                     }
                 }
                 return true;
@@ -617,7 +618,7 @@ namespace PWBook
                 bool flag2 = false;
                 foreach (string str4 in strArray3)
                 {
-                    if (str3.Remove(0, @"Merge/Phone/".Length).Equals(str4.Remove(0, "Merge/".Length)))
+                    if (str3.Remove(0, KPWBMergePhone.Length).Equals(str4.Remove(0, KPWbMerge.Length)))
                     {
                         flag2 = true;
                         if (!this.FileMerge(str3, str4))
@@ -630,7 +631,7 @@ namespace PWBook
                 }
                 if (!flag2)
                 {
-                    File.Copy(str3, @"Merge/" + str3.Remove(0, @"Merge/Phone/".Length), true);
+                    File.Copy(str3, KPWbMerge + str3.Remove(0, KPWBMergePhone.Length), true);
                 }
             }
             return true;
@@ -643,19 +644,19 @@ namespace PWBook
         /// </summary>
         private bool MergeData()
         {
-            string[] files = Directory.GetFiles(@"Merge/Phone/", "*.txt");
-            string[] strArray2 = Directory.GetFiles(@"Merge/PC/", "*.txt");
+            string[] files = Directory.GetFiles(KPWBMergePhone, "*.txt");
+            string[] strArray2 = Directory.GetFiles(KPWBMergePC, "*.txt");
             if (files.Length > strArray2.Length)
             {
                 foreach (string str in files)
                 {
-                    File.Copy(str, @"Merge/" + str.Remove(0, @"Merge/Phone/".Length), true);
+                    File.Copy(str, KPWbMerge + str.Remove(0, KPWBMergePhone.Length), true);
                 }
                 return this.Merge(true);
             }
             foreach (string str2 in strArray2)
             {
-                File.Copy(str2, @"Merge/" + str2.Remove(0, @"Merge/PC/".Length), true);
+                File.Copy(str2, KPWbMerge + str2.Remove(0, KPWBMergePC.Length), true);
             }
             return this.Merge(false);
         }
@@ -763,11 +764,11 @@ namespace PWBook
         /// </summary>
         private bool OverwriteMobile(bool isMerge)
         {
-            if (!this.iTransferDlg.ShowFolder(@"\\C:\Data\PWBook\", this.PhoneFile))
+            if (!this.iTransferDlg.ShowFolder(KPWBPhonePath, this.PhoneFile))
             {
                 return false;
             }
-            if (!this.iTransferDlg.DeletePhoneFile(this.PhoneFile, @"\\C:\Data\PWBook\"))
+            if (!this.iTransferDlg.DeletePhoneFile(this.PhoneFile, KPWBPhonePath))
             {
                 return false;
             }
@@ -776,21 +777,21 @@ namespace PWBook
                 string[] files;
                 if (isMerge)
                 {
-                    files = Directory.GetFiles("Merge/", "*.txt");
+                    files = Directory.GetFiles(KPWbMerge, "*.txt");
                 }
                 else
                 {
-                    files = Directory.GetFiles(@"Merge/PC/", "*.txt");
+                    files = Directory.GetFiles(KPWBMergePC, "*.txt");
                 }
                 foreach (string str in files)
                 {
                     if (isMerge)
                     {
-                        this.iTransferDlg.SetParameters(4, str.Remove(0, "Merge/".Length), this.iAppPath + "Merge/", @"\\C:\Data\PWBook\", true);
+                        this.iTransferDlg.SetParameters(CONAPI_CONSTANTS.CONA_DIRECT_PC_TO_PHONE, str.Remove(0, KPWbMerge.Length), this.iAppPath + KPWbMerge, KPWBPhonePath, true);
                     }
                     else
                     {
-                        this.iTransferDlg.SetParameters(4, str.Remove(0, @"Merge/PC/".Length), this.iAppPath + @"Merge/PC/", @"\\C:\Data\PWBook\", true);
+                        this.iTransferDlg.SetParameters(CONAPI_CONSTANTS.CONA_DIRECT_PC_TO_PHONE, str.Remove(0, KPWBMergePC.Length), this.iAppPath + KPWBMergePC, KPWBPhonePath, true);
                     }
                     if (!this.iTransferDlg.DoTransfer())
                     {
@@ -814,22 +815,22 @@ namespace PWBook
         {
             try
             {
-                foreach (string str in Directory.GetFiles(@"C:/Program Files/PWBookData/", "*.txt"))
+                foreach (string str in Directory.GetFiles(KPWbook, "*.txt"))
                 {
                     File.Delete(str);
                 }
                 if (isMerge)
                 {
-                    foreach (string str2 in Directory.GetFiles("Merge/", "*.txt"))
+                    foreach (string str2 in Directory.GetFiles(KPWbMerge, "*.txt"))
                     {
-                        File.Copy(str2, @"C:/Program Files/PWBookData/" + str2.Remove(0, "Merge/".Length), true);
+                        File.Copy(str2, KPWbook + str2.Remove(0, KPWbMerge.Length), true);
                     }
                 }
                 else
                 {
-                    foreach (string str3 in Directory.GetFiles(@"Merge/Phone/", "*.txt"))
+                    foreach (string str3 in Directory.GetFiles(KPWBMergePhone, "*.txt"))
                     {
-                        File.Copy(str3, @"C:/Program Files/PWBookData/" + str3.Remove(0, @"Merge/Phone/".Length), true);
+                        File.Copy(str3, KPWbook + str3.Remove(0, KPWBMergePhone.Length), true);
                     }
                 }
             }
@@ -847,13 +848,13 @@ namespace PWBook
         private bool PhonePINVerify()
         {
             byte[] buffer = new byte[] { 0x31, 0x31 };
-            FileStream stream = new FileStream(@"C:/Program Files/PWBookData/PWBINI.ini", FileMode.Open);
+            FileStream stream = new FileStream(KPWbook + KPWBFileINI, FileMode.Open);
             byte[] buffer2 = new byte[0x11];
             stream.Read(buffer2, 0, 0x11);
             stream.Close();
             int num = 0;
             int num2 = 0;
-            string[] files = Directory.GetFiles(@"Merge/Phone/", "*.txt");
+            string[] files = Directory.GetFiles(KPWBMergePhone, "*.txt");
             byte[] countSource = new byte[0x30];
             byte[] buffer5 = new byte[0x30];
             foreach (string str in files)
