@@ -55,9 +55,6 @@ namespace PWBook
         /// </summary>
         public sync(MainView aFather)
         {
-            this.iDocument = null;
-            this.iDocumentMerge = null;
-            this.components = null;
             this.InitializeComponent();
             this.iSameVersion = true;
             this.radioPC.Select();
@@ -469,7 +466,7 @@ namespace PWBook
                 int num4 = this.iDocumentMerge.GetItemList(bank).Count;
                 for (int i = 0; i < num3; i++)
                 {
-                    CBankAccount account = (CBankAccount) this.iDocument.GetItem(i, bank);
+                    CBankAccount account = this.iDocument.GetItem(i, bank);
                     bool flag = true;
                     bool flag2 = false;
                     // Records are keyed on iText[0]. Only the first merge record with the same key
@@ -477,7 +474,7 @@ namespace PWBook
                     // matches it.
                     for (int k = 0; k < num4; k++)
                     {
-                        CBankAccount account2 = (CBankAccount) this.iDocumentMerge.GetItem(k, bank);
+                        CBankAccount account2 = this.iDocumentMerge.GetItem(k, bank);
                         flag2 = account.iText[0].Equals(account2.iText[0]);
                         if (!flag2)
                         {
@@ -503,7 +500,7 @@ namespace PWBook
                     // appended as a new item.
                     if (!flag2)
                     {
-                        CBankAccount account3 = (CBankAccount) this.iDocumentMerge.GetItem(this.iDocumentMerge.AddNewItem(bank), bank);
+                        CBankAccount account3 = this.iDocumentMerge.GetItem(this.iDocumentMerge.AddNewItem(bank), bank);
                         account3.SetItemContents(account);
                         string str = (string) account.iText[0];
                         if (list.Contains(str))
@@ -530,7 +527,7 @@ namespace PWBook
                     if (flag2 && !flag)
                     {
                         int index = this.iDocumentMerge.AddNewItem(bank);
-                        CBankAccount account4 = (CBankAccount) this.iDocumentMerge.GetItem(index, bank);
+                        CBankAccount account4 = this.iDocumentMerge.GetItem(index, bank);
                         account4.SetItemContents(account);
                         account4.iText.RemoveAt(0);
                         string str2 = account.iText[0] + " 2";
@@ -694,7 +691,7 @@ namespace PWBook
             // below.
             if (!this.PhonePINVerify())
             {
-                result = MessageBox.Show(this, MyRs.rm.GetString("PINMustSameforPCAndMobile"), "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(this, MyRs.rm.GetString("PINMustSameforPCAndMobile"), "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 this.iTransferDlg.Dispose();
                 this.iTransferDlg.Close();
                 base.Close();
@@ -702,7 +699,7 @@ namespace PWBook
             }
             if (!this.iSameVersion)
             {
-                result = MessageBox.Show(this, MyRs.rm.GetString("VersionMustSameforPCAndMobile"), "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                MessageBox.Show(this, MyRs.rm.GetString("VersionMustSameforPCAndMobile"), "", MessageBoxButtons.OK, MessageBoxIcon.Hand);
                 this.iTransferDlg.Dispose();
                 this.iTransferDlg.Close();
                 base.Close();
