@@ -353,9 +353,9 @@ namespace PWBook
                 {
                     return false;
                 }
-                foreach (string str in this.PhoneFile)
+                foreach (string fileName in this.PhoneFile)
                 {
-                    this.iTransferDlg.SetParameters(CONAPI_CONSTANTS.CONA_DIRECT_PHONE_TO_PC, str, KPWBPhonePath, this.iAppPath + KPWBMergePhone, true);
+                    this.iTransferDlg.SetParameters(CONAPI_CONSTANTS.CONA_DIRECT_PHONE_TO_PC, fileName, KPWBPhonePath, this.iAppPath + KPWBMergePhone, true);
                     if (!this.iTransferDlg.DoTransfer())
                     {
                         return false;
@@ -576,24 +576,24 @@ namespace PWBook
         /// </summary>
         private bool Merge(bool iWithPC)
         {
-            string[] files = Directory.GetFiles(KPWBMergePhone, "*.txt");
-            string[] strArray2 = Directory.GetFiles(KPWBMergePC, "*.txt");
+            string[] phoneFiles = Directory.GetFiles(KPWBMergePhone, "*.txt");
+            string[] pcFiles = Directory.GetFiles(KPWBMergePC, "*.txt");
             // Lists the Merge\ root only; the PC and Phone subfolders are not included.
-            string[] strArray3 = Directory.GetFiles(KPWbMerge, "*.txt");
+            string[] mergeFiles = Directory.GetFiles(KPWbMerge, "*.txt");
             if (iWithPC)
             {
-                foreach (string str in strArray2)
+                foreach (string pcFile in pcFiles)
                 {
                     bool flag = false;
-                    foreach (string str2 in strArray3)
+                    foreach (string mergeFile in mergeFiles)
                     {
                         // File names are compared after stripping each folder prefix. This relies
                         // on GetFiles returning paths that begin with the relative prefix it was
                         // given.
-                        if (str.Remove(0, KPWBMergePC.Length).Equals(str2.Remove(0, KPWbMerge.Length)))
+                        if (pcFile.Remove(0, KPWBMergePC.Length).Equals(mergeFile.Remove(0, KPWbMerge.Length)))
                         {
                             flag = true;
-                            if (!this.FileMerge(str, str2))
+                            if (!this.FileMerge(pcFile, mergeFile))
                             {
                                 return false;
                             }
@@ -605,20 +605,20 @@ namespace PWBook
                     }
                     if (!flag)
                     {
-                        File.Copy(str, KPWbMerge + str.Remove(0, KPWBMergePC.Length), true);
+                        File.Copy(pcFile, KPWbMerge + pcFile.Remove(0, KPWBMergePC.Length), true);
                     }
                 }
                 return true;
             }
-            foreach (string str3 in files)
+            foreach (string phoneFile in phoneFiles)
             {
                 bool flag2 = false;
-                foreach (string str4 in strArray3)
+                foreach (string mergeFile in mergeFiles)
                 {
-                    if (str3.Remove(0, KPWBMergePhone.Length).Equals(str4.Remove(0, KPWbMerge.Length)))
+                    if (phoneFile.Remove(0, KPWBMergePhone.Length).Equals(mergeFile.Remove(0, KPWbMerge.Length)))
                     {
                         flag2 = true;
-                        if (!this.FileMerge(str3, str4))
+                        if (!this.FileMerge(phoneFile, mergeFile))
                         {
                             return false;
                         }
@@ -628,7 +628,7 @@ namespace PWBook
                 }
                 if (!flag2)
                 {
-                    File.Copy(str3, KPWbMerge + str3.Remove(0, KPWBMergePhone.Length), true);
+                    File.Copy(phoneFile, KPWbMerge + phoneFile.Remove(0, KPWBMergePhone.Length), true);
                 }
             }
             return true;
@@ -641,19 +641,19 @@ namespace PWBook
         /// </summary>
         private bool MergeData()
         {
-            string[] files = Directory.GetFiles(KPWBMergePhone, "*.txt");
-            string[] strArray2 = Directory.GetFiles(KPWBMergePC, "*.txt");
-            if (files.Length > strArray2.Length)
+            string[] phoneFiles = Directory.GetFiles(KPWBMergePhone, "*.txt");
+            string[] pcFiles = Directory.GetFiles(KPWBMergePC, "*.txt");
+            if (phoneFiles.Length > pcFiles.Length)
             {
-                foreach (string str in files)
+                foreach (string phoneFile in phoneFiles)
                 {
-                    File.Copy(str, KPWbMerge + str.Remove(0, KPWBMergePhone.Length), true);
+                    File.Copy(phoneFile, KPWbMerge + phoneFile.Remove(0, KPWBMergePhone.Length), true);
                 }
                 return this.Merge(true);
             }
-            foreach (string str2 in strArray2)
+            foreach (string pcFile in pcFiles)
             {
-                File.Copy(str2, KPWbMerge + str2.Remove(0, KPWBMergePC.Length), true);
+                File.Copy(pcFile, KPWbMerge + pcFile.Remove(0, KPWBMergePC.Length), true);
             }
             return this.Merge(false);
         }
@@ -780,15 +780,15 @@ namespace PWBook
                 {
                     files = Directory.GetFiles(KPWBMergePC, "*.txt");
                 }
-                foreach (string str in files)
+                foreach (string file in files)
                 {
                     if (isMerge)
                     {
-                        this.iTransferDlg.SetParameters(CONAPI_CONSTANTS.CONA_DIRECT_PC_TO_PHONE, str.Remove(0, KPWbMerge.Length), this.iAppPath + KPWbMerge, KPWBPhonePath, true);
+                        this.iTransferDlg.SetParameters(CONAPI_CONSTANTS.CONA_DIRECT_PC_TO_PHONE, file.Remove(0, KPWbMerge.Length), this.iAppPath + KPWbMerge, KPWBPhonePath, true);
                     }
                     else
                     {
-                        this.iTransferDlg.SetParameters(CONAPI_CONSTANTS.CONA_DIRECT_PC_TO_PHONE, str.Remove(0, KPWBMergePC.Length), this.iAppPath + KPWBMergePC, KPWBPhonePath, true);
+                        this.iTransferDlg.SetParameters(CONAPI_CONSTANTS.CONA_DIRECT_PC_TO_PHONE, file.Remove(0, KPWBMergePC.Length), this.iAppPath + KPWBMergePC, KPWBPhonePath, true);
                     }
                     if (!this.iTransferDlg.DoTransfer())
                     {
@@ -812,22 +812,22 @@ namespace PWBook
         {
             try
             {
-                foreach (string str in Directory.GetFiles(KPWbook, "*.txt"))
+                foreach (string pcFile in Directory.GetFiles(KPWbook, "*.txt"))
                 {
-                    File.Delete(str);
+                    File.Delete(pcFile);
                 }
                 if (isMerge)
                 {
-                    foreach (string str2 in Directory.GetFiles(KPWbMerge, "*.txt"))
+                    foreach (string mergeFile in Directory.GetFiles(KPWbMerge, "*.txt"))
                     {
-                        File.Copy(str2, KPWbook + str2.Remove(0, KPWbMerge.Length), true);
+                        File.Copy(mergeFile, KPWbook + mergeFile.Remove(0, KPWbMerge.Length), true);
                     }
                 }
                 else
                 {
-                    foreach (string str3 in Directory.GetFiles(KPWBMergePhone, "*.txt"))
+                    foreach (string phoneFile in Directory.GetFiles(KPWBMergePhone, "*.txt"))
                     {
-                        File.Copy(str3, KPWbook + str3.Remove(0, KPWBMergePhone.Length), true);
+                        File.Copy(phoneFile, KPWbook + phoneFile.Remove(0, KPWBMergePhone.Length), true);
                     }
                 }
             }
@@ -844,33 +844,33 @@ namespace PWBook
         /// </summary>
         private bool PhonePINVerify()
         {
-            byte[] buffer = new byte[] { 0x31, 0x31 };
+            byte[] version = new byte[] { 0x31, 0x31 };
             FileStream stream = new FileStream(KPWbook + KPWBFileINI, FileMode.Open);
-            byte[] buffer2 = new byte[0x11];
-            stream.Read(buffer2, 0, 0x11);
+            byte[] pinBlock = new byte[0x11];
+            stream.Read(pinBlock, 0, 0x11);
             stream.Close();
             int num = 0;
             int num2 = 0;
             string[] files = Directory.GetFiles(KPWBMergePhone, "*.txt");
-            byte[] countSource = new byte[0x30];
-            byte[] buffer5 = new byte[0x30];
+            byte[] header = new byte[0x30];
+            byte[] expected = new byte[0x30];
             foreach (string str in files)
             {
-                countSource.Initialize();
-                buffer5.Initialize();
+                header.Initialize();
+                expected.Initialize();
                 FileStream stream2 = new FileStream(str, FileMode.Open);
-                stream2.Read(countSource, 0, 0x30);
+                stream2.Read(header, 0, 0x30);
                 stream2.Close();
-                countSource.CopyTo(buffer5, 0);
+                header.CopyTo(expected, 0);
                 // The 17 INI bytes land at offsets 16..32 of the 48-byte copy, replacing that
                 // range of the phone header before the comparison.
-                buffer2.CopyTo(buffer5, 0x10);
-                if (!this.iFather.PasswordEquals(countSource, buffer5))
+                pinBlock.CopyTo(expected, 0x10);
+                if (!this.iFather.PasswordEquals(header, expected))
                 {
                     num++;
                 }
-                // Any phone file whose bytes 13 and 15 differ from buffer clears iSameVersion.
-                if (!((countSource[13] == buffer[0]) && (countSource[15] == buffer[1])))
+                // Any phone file whose bytes 13 and 15 differ from version clears iSameVersion.
+                if (!((header[13] == version[0]) && (header[15] == version[1])))
                 {
                     num2++;
                 }
